@@ -161,10 +161,12 @@ public class CDataManager : IDisposable
                         //Packet 2
                         uDataLen = (uint)sTrainText.Length / 64;
                         int num_of_dividers = 0;
+                        uStatus = STATUS_CODE_OK;
 
                         // Every chunk gets its own WDPB header and acknowledgement. Only the last
                         // chunk goes out with WriteLine and so ends the line; earlier chunks use
-                        // Write. The loop ends after the last chunk or after the first failure.
+                        // Write. The loop ends after the last chunk or after its own first failure;
+                        // uStatus holds that failure, as an earlier packet's stays in LastStatusCode.
                         do
                         {
                             this.mysp.WriteLine("WDPB");
@@ -189,11 +191,13 @@ public class CDataManager : IDisposable
                                 if (!sReceivedANSWER.Equals("WDPBA\r"))
                                 {
                                     muiLastStatusCode = STATUS_CODE_PACKET_SEND_PHASE_ERR;
+                                    uStatus = STATUS_CODE_PACKET_SEND_PHASE_ERR;
                                 }
                             }
                             else
                             {
                                 this.LastStatusCode = STATUS_CODE_PACKET_SEND_PHASE_ERR;
+                                uStatus = STATUS_CODE_PACKET_SEND_PHASE_ERR;
                             }
 
                             if (num_of_dividers > uDataLen)
@@ -201,7 +205,7 @@ public class CDataManager : IDisposable
                                 break;
                             }
 
-                        } while (STATUS_CODE_OK == this.LastStatusCode);
+                        } while (STATUS_CODE_OK == uStatus);
 
                         //Packet 3
                         this.mysp.WriteLine("WDPC");
@@ -223,6 +227,7 @@ public class CDataManager : IDisposable
                         //Packet 4
                         uDataLen = (uint)sAnswerText.Length / 64;
                         num_of_dividers = 0;
+                        uStatus = STATUS_CODE_OK;
 
                         do
                         {
@@ -248,11 +253,13 @@ public class CDataManager : IDisposable
                                 if (!sReceivedANSWER.Equals("WDPDA\r"))
                                 {
                                     muiLastStatusCode = STATUS_CODE_PACKET_SEND_PHASE_ERR;
+                                    uStatus = STATUS_CODE_PACKET_SEND_PHASE_ERR;
                                 }
                             }
                             else
                             {
                                 this.LastStatusCode = STATUS_CODE_PACKET_SEND_PHASE_ERR;
+                                uStatus = STATUS_CODE_PACKET_SEND_PHASE_ERR;
                             }
 
                             if (num_of_dividers > uDataLen)
@@ -260,7 +267,7 @@ public class CDataManager : IDisposable
                                 break;
                             }
 
-                        } while (STATUS_CODE_OK == this.LastStatusCode);
+                        } while (STATUS_CODE_OK == uStatus);
 
                         // No acknowledgement is read for WDEND.
                         this.mysp.WriteLine("WDEND");
