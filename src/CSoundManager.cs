@@ -22,9 +22,9 @@ public class CSoundManager : IDisposable
 
     public bool AddToPlayList(string strToPlay)
     {
-        // Drops the three-character prefix, so a command shorter than three characters throws. "AB
+        // Drops the three-character prefix; a command shorter than that leaves nothing to play. "AB
         // hi there.\r" becomes "hi there." and then maps to the file "hi_there_.wav".
-        string sSoundToPlay = strToPlay.Substring(3).TrimEnd(new char[] { '\r', ' ' });
+        string sSoundToPlay = strToPlay.Length < 3 ? "" : strToPlay.Substring(3).TrimEnd(new char[] { '\r', ' ' });
         if (!string.IsNullOrEmpty(sSoundToPlay))
         {
             //Create full path sound location
@@ -68,6 +68,8 @@ public class CSoundManager : IDisposable
 
     void cleanup()
     {
+        mySoundPlayer.LoadCompleted -= new System.ComponentModel.AsyncCompletedEventHandler(mySoundPlayer_LoadCompleted);
+        mySoundPlayer.Dispose();
     }
 
     public void Dispose()
