@@ -76,12 +76,12 @@ public class CDataManager : IDisposable
 
         //variables
         StreamReader objStreamToUpload = null;
-        string sInputLine;
+        string sTrainNumber;
         string sReceivedANSWER;
         string sAnswerText;
-        string sTrainNumber;
+        string sTrainTime;
         string sTrainText;
-        UInt32 uDataLen;
+        UInt32 uLastChunk;
         UInt32 uStatus;
 
         //set CODE_OK
@@ -94,18 +94,18 @@ public class CDataManager : IDisposable
             objStreamToUpload = new StreamReader(this.FileToUpload, Encoding.ASCII);
             
             // Read lines from file
-            sInputLine = objStreamToUpload.ReadLine();
-            sTrainText = objStreamToUpload.ReadLine();
             sTrainNumber = objStreamToUpload.ReadLine();
+            sTrainText = objStreamToUpload.ReadLine();
+            sTrainTime = objStreamToUpload.ReadLine();
             sAnswerText = objStreamToUpload.ReadLine();
 
             // Check strings lenght
-            if (sInputLine.Length > 6) /* TRAINNUM */
+            if (sTrainNumber.Length > 6) /* TRAINNUM */
             {
                 this.LastStatusCode = STATUS_CODE_RETREIVED_LONG_STRING;
             }
 
-            if (sTrainNumber.Length > 6) /* TRAINTS */
+            if (sTrainTime.Length > 6) /* TRAINTS */
             {
                 this.LastStatusCode = STATUS_CODE_RETREIVED_LONG_STRING;
             }
@@ -144,7 +144,7 @@ public class CDataManager : IDisposable
                         // exactly.
                         if (sReceivedANSWER.Equals("WDPAA\r"))
                         {
-                            this.mysp.WriteLine(sInputLine);
+                            this.mysp.WriteLine(sTrainNumber);
                             sReceivedANSWER = this.mysp.ReadLine();
                             if (!sReceivedANSWER.Equals("WDPAA\r"))
                             {
@@ -159,8 +159,8 @@ public class CDataManager : IDisposable
                         }
 
                         //Packet 2
-                        uDataLen = (uint)sTrainText.Length / 64;
-                        int num_of_dividers = 0;
+                        uLastChunk = (uint)sTrainText.Length / 64;
+                        int iChunk = 0;
                         uStatus = STATUS_CODE_OK;
 
                         // Every chunk gets its own WDPB header and acknowledgement. Only the last
@@ -173,19 +173,19 @@ public class CDataManager : IDisposable
                             sReceivedANSWER = this.mysp.ReadLine();
                             if (sReceivedANSWER.Equals("WDPBA\r"))
                             {
-                                uint start_div = (uint)num_of_dividers * 64;
+                                uint uChunkStart = (uint)iChunk * 64;
 
-                                if (num_of_dividers == uDataLen)
+                                if (iChunk == uLastChunk)
                                 {
-                                    uint reststring = (uint)sTrainText.Length - start_div;
-                                    this.mysp.WriteLine(sTrainText.Substring((int)start_div, (int)reststring));
+                                    uint reststring = (uint)sTrainText.Length - uChunkStart;
+                                    this.mysp.WriteLine(sTrainText.Substring((int)uChunkStart, (int)reststring));
                                 }
                                 else
                                 {
-                                    this.mysp.Write(sTrainText.Substring((int)start_div, (int)64));
+                                    this.mysp.Write(sTrainText.Substring((int)uChunkStart, (int)64));
                                 }
 
-                                num_of_dividers = num_of_dividers + 1;
+                                iChunk = iChunk + 1;
 
                                 sReceivedANSWER = this.mysp.ReadLine();
                                 if (!sReceivedANSWER.Equals("WDPBA\r"))
@@ -200,7 +200,7 @@ public class CDataManager : IDisposable
                                 uStatus = STATUS_CODE_PACKET_SEND_PHASE_ERR;
                             }
 
-                            if (num_of_dividers > uDataLen)
+                            if (iChunk > uLastChunk)
                             {
                                 break;
                             }
@@ -212,7 +212,7 @@ public class CDataManager : IDisposable
                         sReceivedANSWER = this.mysp.ReadLine();
                         if (sReceivedANSWER.Equals("WDPCA\r"))
                         {
-                            this.mysp.WriteLine(sTrainNumber);
+                            this.mysp.WriteLine(sTrainTime);
                             sReceivedANSWER = this.mysp.ReadLine();
                             if (!sReceivedANSWER.Equals("WDPCA\r"))
                             {
@@ -225,8 +225,8 @@ public class CDataManager : IDisposable
                         }
 
                         //Packet 4
-                        uDataLen = (uint)sAnswerText.Length / 64;
-                        num_of_dividers = 0;
+                        uLastChunk = (uint)sAnswerText.Length / 64;
+                        iChunk = 0;
                         uStatus = STATUS_CODE_OK;
 
                         do
@@ -235,19 +235,19 @@ public class CDataManager : IDisposable
                             sReceivedANSWER = this.mysp.ReadLine();
                             if (sReceivedANSWER.Equals("WDPDA\r"))
                             {
-                                uint start_div = (uint)num_of_dividers * 64;
+                                uint uChunkStart = (uint)iChunk * 64;
 
-                                if (num_of_dividers == uDataLen)
+                                if (iChunk == uLastChunk)
                                 {
-                                    uint reststring = (uint)sAnswerText.Length - start_div;
-                                    this.mysp.WriteLine(sAnswerText.Substring((int)start_div, (int)reststring));
+                                    uint reststring = (uint)sAnswerText.Length - uChunkStart;
+                                    this.mysp.WriteLine(sAnswerText.Substring((int)uChunkStart, (int)reststring));
                                 }
                                 else
                                 {
-                                    this.mysp.Write(sAnswerText.Substring((int)start_div, (int)64));
+                                    this.mysp.Write(sAnswerText.Substring((int)uChunkStart, (int)64));
                                 }
 
-                                num_of_dividers = num_of_dividers + 1;
+                                iChunk = iChunk + 1;
 
                                 sReceivedANSWER = this.mysp.ReadLine();
                                 if (!sReceivedANSWER.Equals("WDPDA\r"))
@@ -262,7 +262,7 @@ public class CDataManager : IDisposable
                                 uStatus = STATUS_CODE_PACKET_SEND_PHASE_ERR;
                             }
 
-                            if (num_of_dividers > uDataLen)
+                            if (iChunk > uLastChunk)
                             {
                                 break;
                             }
