@@ -120,10 +120,8 @@ public class CDataManager : IDisposable
                 this.LastStatusCode = STATUS_CODE_RETREIVED_LONG_STRING;
             }
 
-            uStatus = this.LastStatusCode;
-
             // The port is opened only when every length check passed.
-            if (uStatus == STATUS_CODE_OK)
+            if (this.LastStatusCode == STATUS_CODE_OK)
             {
                 //try to open and write to COMPort
                 try
@@ -177,12 +175,11 @@ public class CDataManager : IDisposable
 
                                 if (iChunk == uLastChunk)
                                 {
-                                    uint reststring = (uint)sTrainText.Length - uChunkStart;
-                                    this.mysp.WriteLine(sTrainText.Substring((int)uChunkStart, (int)reststring));
+                                    this.mysp.WriteLine(sTrainText.Substring((int)uChunkStart));
                                 }
                                 else
                                 {
-                                    this.mysp.Write(sTrainText.Substring((int)uChunkStart, (int)64));
+                                    this.mysp.Write(sTrainText.Substring((int)uChunkStart, 64));
                                 }
 
                                 iChunk = iChunk + 1;
@@ -239,12 +236,11 @@ public class CDataManager : IDisposable
 
                                 if (iChunk == uLastChunk)
                                 {
-                                    uint reststring = (uint)sAnswerText.Length - uChunkStart;
-                                    this.mysp.WriteLine(sAnswerText.Substring((int)uChunkStart, (int)reststring));
+                                    this.mysp.WriteLine(sAnswerText.Substring((int)uChunkStart));
                                 }
                                 else
                                 {
-                                    this.mysp.Write(sAnswerText.Substring((int)uChunkStart, (int)64));
+                                    this.mysp.Write(sAnswerText.Substring((int)uChunkStart, 64));
                                 }
 
                                 iChunk = iChunk + 1;
@@ -279,16 +275,12 @@ public class CDataManager : IDisposable
                 }
                 catch (System.TimeoutException err)
                 {
-                    string sMessage = "";
-                    sMessage = string.Copy(err.Message);
-                    this.ExceptionMessage = sMessage;
+                    this.ExceptionMessage = string.Copy(err.Message);
                     this.LastStatusCode = STATUS_CODE_MAIN_LOOP_TIMEOUT;
                 }
                 catch (System.IO.IOException err)
                 {
-                    string sMessage = "";
-                    sMessage = string.Copy(err.Message);
-                    this.ExceptionMessage = sMessage;
+                    this.ExceptionMessage = string.Copy(err.Message);
                     this.LastStatusCode = STATUS_CODE_CANNOT_CONNECT;
                 }
                 catch (Exception err)
@@ -364,11 +356,7 @@ public class CDataManager : IDisposable
                 break;
 
             case STATUS_CODE_FILE_READ_ERROR:
-                {
-                    string sMessage;
-                    sMessage = this.ExceptionMessage;
-                    sRetString = "Nelze číst ze souboru.\r\nDoplňující informace: " + sMessage;
-                }
+                sRetString = "Nelze číst ze souboru.\r\nDoplňující informace: " + this.ExceptionMessage;
                 break;
 
             case STATUS_CODE_RETREIVED_LONG_STRING:
@@ -377,11 +365,7 @@ public class CDataManager : IDisposable
                 break;
 
             case STATUS_CODE_CANNOT_CONNECT:
-                {
-                    string sMessage;
-                    sMessage = this.ExceptionMessage;
-                    sRetString = "Nelze uskutečnit přenos.\r\nDoplňující informace: " + sMessage;
-                }
+                sRetString = "Nelze uskutečnit přenos.\r\nDoplňující informace: " + this.ExceptionMessage;
                 break;
 
             case STATUS_CODE_PACKET_SEND_PHASE_ERR:
@@ -389,11 +373,7 @@ public class CDataManager : IDisposable
                 break;
 
             case STATUS_CODE_MAIN_LOOP_TIMEOUT:
-                {
-                    string sMessage;
-                    sMessage = this.ExceptionMessage;
-                    sRetString = "Příjemce neodpověděl.\r\nDoplňující informace: " + sMessage;
-                }
+                sRetString = "Příjemce neodpověděl.\r\nDoplňující informace: " + this.ExceptionMessage;
                 break;
 
             case STATUS_CODE_INVALID_PARAMETERS:
