@@ -15,7 +15,7 @@ namespace LocalTimeToSerialPort
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.Label label3;
 		/// <summary>
-		/// Poadavek designra, musi zstat
+		/// Požadavek designéra, musi zůstat
 		/// </summary>
 		private System.ComponentModel.Container components=null;
 
@@ -25,7 +25,7 @@ namespace LocalTimeToSerialPort
 		}
 
 		/// <summary>
-		/// nsleduje generovn designrem
+		/// následuje generování designérem
 		/// </summary>
 		/// <param name="disposing"></param>
 		protected override void Dispose( bool disposing )
@@ -41,7 +41,7 @@ namespace LocalTimeToSerialPort
 		}
 
 		/// <summary>
-		/// inicializace formul, to nechte zkrtka designrovi...
+		/// inicializace formuláře, to nechte zkrátka designérovi...
 		/// </summary>
 		private void InitializeComponent()
 		{
@@ -114,7 +114,7 @@ namespace LocalTimeToSerialPort
 		}
 
 		/// <summary>
-		/// Djme se... zavrme se
+		/// Dějme se... zavřeme se
 		/// </summary>
 		private void buttonClose_Click(object sender, System.EventArgs e)
 		{
